@@ -1,0 +1,37 @@
+namespace FileHandler.MemoryMap
+{
+    public class CompositeKey
+    {
+        public CompositeKey(string key1, string key2)
+        {
+            this.Key1 = key1;
+            this.Key2 = key2;
+        }
+
+        public string Key1 { get; set; }
+
+        public string Key2 { get; set; }
+
+        public override bool Equals(object obj)
+        {
+            CompositeKey other = (CompositeKey)obj;
+            if (other == null)
+            {
+                return false;
+            }
+
+            if (other.Key1 == this.Key1)
+            {
+                return other.Key2 == this.Key2;
+            }
+
+
+            return false;
+        }
+
+        public override int GetHashCode()
+        {
+            return this.Key1.GetHashCode() ^ this.Key2.GetHashCode();
+        }
+    }
+}

@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FileHandler.XML;
+
+namespace FileHandler.MemoryMap
+{
+    public class MemoryMapper
+    {
+        #region Fields
+
+        private readonly System.Collections.Generic.Dictionary<CompositeKey, DataContainerItem> _memoryItems;
+        private readonly System.Collections.Generic.Dictionary<string, DataContainerItem> _memoryItemsByFieldName;
+        private readonly System.Collections.Generic.Dictionary<string, DataContainer> _dataContainers;
+        private readonly System.Collections.Generic.Dictionary<string, DaliMemoryBank> _dataContainersDefined;
+        private MemoryBankDb _database;
+
+        #endregion
+
+        #region Properties
+
+        public bool BigEndian { get { return _database.XmlSettings.SEndianness == "@"; } }
+
+        #endregion
+
+        #region Methods
+
+        public System.Collections.Generic.Dictionary<string, DaliMemoryBank> GetDCDefines()
+        {
+            return _dataContainersDefined;
+        }
+
+        public System.Collections.Generic.Dictionary<string, DataContainer> GetDataContainers()
+        {
+            return _dataContainers;
+        }
+
+        public System.Collections.Generic.Dictionary<CompositeKey, DataContainerItem> GetItems()
+        {
+            return _memoryItems;
+        }
+
+        public DataContainerItem GetItem(string dataContainerName, string identifier)
+        {
+            CompositeKey key = new CompositeKey(dataContainerName, identifier);
+            return _memoryItems[key];
+        }
+
+        public DataContainerItem GetItem(string fieldName)
+        {
+            return _memoryItemsByFieldName[fieldName];
+        }
+
+        public DataContainerItem GetItem(int dc, int addr)
+        {
+            return _memoryItems.Values.FirstOrDefault(dci => dci.DC == dc && dci.Addr == addr);
+        }
+
+        public bool ItemExists(string dataContainerName, string identifier)
+        {
+            return _memoryItems.ContainsKey(new CompositeKey(dataContainerName, identifier));
+        }
+
+        public bool ItemExists(string fieldName)
+        {
+            return _memoryItemsByFieldName.ContainsKey(fieldName);
+        }
+
+        public bool ItemExists(int dc, int addr)
+        {
+            return _memoryItems != null && _memoryItems.Values.Any(dci => dci.DC == dc && dci.Addr == addr);
+        }
+
+        /// <summary>
+        /// Initializes the memory mapper
+        /// </summary>
+        /// <param name="fileContent">
+        /// The content of the DCL file.
+        /// </param>
+        public void Initialize(string fileContent)
+        {
+            const string XmlBlobBegin = "<";
+
+            _database =
+                (MemoryBankDb)
+                FileAccessor.DeserializeXmlBlob(fileContent.TrimStart(XmlBlobBegin.ToCharArray()), typeof(MemoryBankDb));
+
+            this.LoadMemoryMap();
+        }
+
+        /// <summary>
+        /// Initializes the memory mapper
+        /// </summary>
+        /// <param name="filePath">
+        /// The filePath of the DCL file.
+        /// </param>
+        public void Initialize(string filePath, bool isEncrypted)
+        {
+            if (!File.Exists(filePath))
+            {
+                return;
+            }
+
+            this._database =
+                isEncrypted
+                    ? (MemoryBankDb)FileAccessor.DeserializeEncryptedXMLFile(filePath, typeof(MemoryBankDb))
+                    : (MemoryBankDb)FileAccessor.DeserializeXMLFile(filePath, typeof(MemoryBankDb));
+
+            this.LoadMemoryMap();
+        }
+
+        /// <summary>
+        /// Loads the memory map from the deserialized DCL-File
+        /// </summary>
+        private void LoadMemoryMap()
+        {
+            foreach (DaliMemoryBank daliMemoryBank in _database.PDaliMemoryBankList)
+            {
+                DataContainer dataContainer = new DataContainer();
+                dataContainer.Name = daliMemoryBank.PMainEntry.SName;
+                dataContainer.Label = daliMemoryBank.PMainEntry.SLabel;
+                dataContainer.DC = daliMemoryBank.DaliMemoryBankId; 
+                dataContainer.DCDescription = daliMemoryBank.PMainEntry.SDescription;
+                dataContainer.DCType = daliMemoryBank.PMainEntry.SType;
+                
+                _dataContainersDefined.Add(daliMemoryBank.PMainEntry.SName, daliMemoryBank);
+
+                foreach (DaliMemoryBankEntry entry in daliMemoryBank.PEntryList)
+                {
+                    DataContainerItem dataContainerItem = new DataContainerItem()
+                    {
+                        Identifier = entry.SLongName, 
+                        AddresName = entry.SName, 
+                        DC = daliMemoryBank.DaliMemoryBankId,
+                        DCName = daliMemoryBank.PMainEntry.SName, 
+                        Addr = (int)entry.Offset, 
+                        Size = (int)entry.Size, 
+                        Count = (int)entry.Count, 
+                        Type = entry.SType,
+                        Access = entry.SAccess.Contains("R/W") ? AccessType.ReadWrite : AccessType.Read,
+                        ConversionFactor = entry.DConversionFactor,
+                        ConversionOffset = entry.DConversionOffset,
+                        Min = entry.DMin, 
+                        Max = entry.DMax, 
+                        Unit = entry.SUnit, 
+                        Description = entry.SDescription,
+                        ValueList = entry.PValueList
+                    };
+
+                    if (dataContainer.DCItems.ContainsKey(dataContainerItem.Identifier))
+                    {
+                        int index = 1;
+                        string identifier = dataContainerItem.Identifier + index;
+
+                        while (dataContainer.DCItems.ContainsKey(identifier))
+                        {
+                            index++;
+                            identifier = dataContainerItem.Identifier + index;
+                        }
+
+                        dataContainer.DCItems.Add(identifier, dataContainerItem);
+                        dataContainer.HasDuplicates = true;
+                    }
+                    else
+                    {
+                        dataContainer.DCItems.Add(dataContainerItem.Identifier, dataContainerItem);
+                    }
+
+                    string warnStringIdentifier = dataContainerItem.Identifier;
+                    int indexIdentifier = 0;
+                    CompositeKey key = new CompositeKey(dataContainerItem.DCName, dataContainerItem.Identifier);
+
+
+                    while (this._memoryItems.ContainsKey(key))
+                    {
+                        indexIdentifier++;
+                        warnStringIdentifier = dataContainerItem.Identifier + indexIdentifier;
+                        key.Key2 = warnStringIdentifier;
+                    }
+
+                    dataContainerItem.Identifier = warnStringIdentifier;
+
+                    this._memoryItems.Add(key, dataContainerItem);
+
+                    if (this._memoryItemsByFieldName.ContainsKey(dataContainerItem.Identifier))
+                    {
+                        continue;
+                    }
+                    this._memoryItemsByFieldName.Add(dataContainerItem.Identifier, dataContainerItem);
+                }
+
+                _dataContainers.Add(dataContainer.Name, dataContainer);
+            }
+
+        }
+
+
+
+        #endregion
+    }
+}
