@@ -56,5 +56,14 @@ namespace FileHandler.MemoryMap
         return ResourceManager.GetString("StrCouldNotCreateInstanceOfDefineIdResource", resourceCulture);
       }
     }
+    
+    /// <summary>
+    ///   Looks up a localized string similar to The file could not be read because it is empty..
+    /// </summary>
+    internal static string ErrorReadingFile {
+      get {
+        return ResourceManager.GetString("ErrorReadingFile", resourceCulture);
+      }
+    }
   }
 }

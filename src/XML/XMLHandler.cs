@@ -9,6 +9,7 @@ using System.Security.AccessControl;
 using System.Security.Cryptography;
 using System.Security.Principal;
 using System.Data;
+using FileHandler.MemoryMap;
 
 namespace FileHandler.XML
 {
