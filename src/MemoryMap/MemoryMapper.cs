@@ -18,6 +18,21 @@ namespace FileHandler.MemoryMap
 
         #endregion
 
+        #region Constructor
+
+        /// <summary>
+        /// Creates an empty memory mapper
+        /// </summary>
+        public MemoryMapper()
+        {
+            _memoryItems = new System.Collections.Generic.Dictionary<CompositeKey, DataContainerItem>();
+            _memoryItemsByFieldName = new System.Collections.Generic.Dictionary<string, DataContainerItem>();
+            _dataContainers = new System.Collections.Generic.Dictionary<string, DataContainer>();
+            _dataContainersDefined = new System.Collections.Generic.Dictionary<string, DaliMemoryBank>();
+        }
+
+        #endregion
+
         #region Properties
 
         public bool BigEndian { get { return _database.XmlSettings.SEndianness == "@"; } }
@@ -84,7 +99,7 @@ namespace FileHandler.MemoryMap
 
             _database =
                 (MemoryBankDb)
-                FileAccessor.DeserializeXmlBlob(fileContent.TrimStart(XmlBlobBegin.ToCharArray()), typeof(MemoryBankDb));
+                FileAccessor.DeserializeXmlBlob(fileContent.Substring(fileContent.IndexOf(XmlBlobBegin, StringComparison.Ordinal)), typeof(MemoryBankDb));
 
             this.LoadMemoryMap();
         }
