@@ -78,9 +78,9 @@ namespace FileHandler.Excel
                 {
                     for (cc = 0; cc < data.Columns.Count; cc += 1)
                     {
-                        // Data rows start at Excel row 6 (rr + 6), so with 3 rows they fill rows 6
-                        // to 8; every value is written as its ToString() text.
-                        excelSheet.Cells[rr + 6, cc + 1] = data.Rows[rr].ItemArray[cc].ToString();
+                        // Data rows start right below the header at Excel row 2 (rr + 2), so with 3
+                        // rows they fill rows 2 to 4; every value is written as its ToString() text.
+                        excelSheet.Cells[rr + 2, cc + 1] = data.Rows[rr].ItemArray[cc].ToString();
                     }
                 }
 
