@@ -20,6 +20,7 @@ namespace FileHandler.Tests
             data.Rows.Add(1, "007");
             data.Rows.Add(2, "042");
             string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".xlsx");
+            CultureInfo original = Thread.CurrentThread.CurrentCulture;
             CultureInfo culture = new CultureInfo("fr-FR");
             Thread.CurrentThread.CurrentCulture = culture;
 
@@ -44,6 +45,7 @@ namespace FileHandler.Tests
             }
             finally
             {
+                Thread.CurrentThread.CurrentCulture = original;
                 File.Delete(path);
             }
         }
