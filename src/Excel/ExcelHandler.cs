@@ -29,6 +29,8 @@ namespace FileHandler.Excel
             // Saved so the finally block can restore the caller's culture whether the export
             // succeeds or fails.
             var culture = Thread.CurrentThread.CurrentCulture;
+            Excel.Application excelApplication = null;
+            Excel.Workbook workbook = null;
 
             try
             {
@@ -44,8 +46,8 @@ namespace FileHandler.Excel
                 // during the export uses German conventions.
                 Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
 
-                var excelApplication = new Excel.Application();//interop
-                var workbook = excelApplication.Workbooks.Add(Type.Missing);
+                excelApplication = new Excel.Application();//interop
+                workbook = excelApplication.Workbooks.Add(Type.Missing);
                 // Excel sheets and cells are 1-based: Sheets[1] is the first sheet.
                 var excelSheet = (Excel.Worksheet)workbook.Sheets[1];
                 excelSheet.Cells.ClearContents();
@@ -97,8 +99,6 @@ namespace FileHandler.Excel
                     Type.Missing, 
                     Type.Missing);
 
-                // Closing and quitting are reached only on success; after an exception Excel is
-                // not closed here.
                 workbook.Close();
                 excelApplication.Quit();
 
@@ -107,7 +107,16 @@ namespace FileHandler.Excel
             }
             catch
             {
-                // Every error is turned into false, and the exception itself is discarded.
+                // Every error is turned into false, and the exception itself is discarded; the
+                // workbook is closed unsaved and Excel quit, so no Excel process is left running.
+                if (workbook != null)
+                {
+                    workbook.Close(false);
+                }
+                if (excelApplication != null)
+                {
+                    excelApplication.Quit();
+                }
                 return false;
             }
             finally

@@ -87,9 +87,9 @@ namespace Microsoft.Office.Interop.Excel
         }
 
         /// <summary>
-        /// Closes the workbook
+        /// Closes the workbook; saveChanges is not used, as changes are written only by SaveAs.
         /// </summary>
-        public void Close()
+        public void Close(object saveChanges = null)
         {
             _workbook.Dispose();
         }
