@@ -14,7 +14,7 @@ namespace FileHandler.MemoryMap
 
         public override bool Equals(object obj)
         {
-            CompositeKey other = (CompositeKey)obj;
+            CompositeKey other = obj as CompositeKey;
             if (other == null)
             {
                 return false;
@@ -31,7 +31,7 @@ namespace FileHandler.MemoryMap
 
         public override int GetHashCode()
         {
-            return this.Key1.GetHashCode() ^ this.Key2.GetHashCode();
+            return (this.Key1?.GetHashCode() ?? 0) ^ (this.Key2?.GetHashCode() ?? 0);
         }
     }
 }

@@ -16,6 +16,7 @@ namespace FileHandler.XML
     [XmlRoot(ElementName = "SettingsList", IsNullable = false)]
     public static class XMLHandler
     {
+        [ThreadStatic]
         static StreamWriter _streamWriter;
 
         public static string SerializeObject(object objectToSerialize, Type type)
@@ -178,7 +179,7 @@ namespace FileHandler.XML
 
         public static object LoadFromAssembly(string assemblyName, string resourceFileName, Type pType)
         {
-            object result = new object();
+            object result = null;
 
             Assembly thisAssembly = Assembly.Load(assemblyName);
 
