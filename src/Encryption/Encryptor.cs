@@ -160,12 +160,11 @@ namespace FileHandler.Encryption
             // The IV occupies the last ivLenght bytes; for a 48-byte input the ciphertext is bytes
             // 0 to 31 and the IV bytes 32 to 47.
             var cipherLenght = cipherText.Length - ivLenght;
-            // key2 holds the IV, not the key.
-            var key2 = new byte[ivLenght];
+            var initializationVector = new byte[ivLenght];
             var content = new byte[cipherLenght];
-            Array.Copy(cipherText, cipherLenght, key2, 0, ivLenght);
+            Array.Copy(cipherText, cipherLenght, initializationVector, 0, ivLenght);
             Array.Copy(cipherText, 0, content, 0, cipherLenght);
-            return DecryptRijndael(content, key, key2);
+            return DecryptRijndael(content, key, initializationVector);
         }
         #endregion
 
