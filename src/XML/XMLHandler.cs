@@ -88,7 +88,7 @@ namespace FileHandler.XML
                     {
                         using (StreamReader reader = new StreamReader(filename))
                         {
-                            result = UTF8ByteArrayToString(reader, type);
+                            result = DeserializeFromReader(reader, type);
                         }
                     }
                     catch(IOException ex)
@@ -118,7 +118,7 @@ namespace FileHandler.XML
             {
                 using (StreamReader reader = new StreamReader(fileStream))
                 {
-                    result = UTF8ByteArrayToString(reader, type);
+                    result = DeserializeFromReader(reader, type);
                 }
             }
             catch (IOException e)
@@ -147,7 +147,7 @@ namespace FileHandler.XML
 
             using (reader = new StreamReader(stream))
             {
-                result = UTF8ByteArrayToString(reader, type);
+                result = DeserializeFromReader(reader, type);
             }
 
             return result;
@@ -171,7 +171,7 @@ namespace FileHandler.XML
 
             using (reader = new StreamReader(stream))
             {
-                result = UTF8ByteArrayToString(reader, type);
+                result = DeserializeFromReader(reader, type);
             }
 
             return result;
@@ -311,9 +311,9 @@ namespace FileHandler.XML
 
                 using (System.Security.Cryptography.CryptoStream cryptoStream = new System.Security.Cryptography.CryptoStream(fileStream, rijn.CreateDecryptor(), CryptoStreamMode.Read))
                 {
-                    using (StreamReader reader1 = new StreamReader(cryptoStream))
+                    using (StreamReader reader = new StreamReader(cryptoStream))
                     {
-                        string inputString = reader1.ReadToEnd();
+                        string inputString = reader.ReadToEnd();
 
                         result = DeserializeObject(inputString, objectType);
                     }
@@ -363,9 +363,9 @@ namespace FileHandler.XML
         }
         #endregion
 
-        # region StreamReader
+        #region DeserializeFromReader
 
-        static object UTF8ByteArrayToString(StreamReader reader, Type typeToRead)
+        static object DeserializeFromReader(StreamReader reader, Type typeToRead)
         {
             string toDeserialize = reader.ReadToEnd();
 
@@ -374,6 +374,6 @@ namespace FileHandler.XML
             else
                 return null;
         }
-        #endregion //StreamReader
+        #endregion //DeserializeFromReader
     }
 }
