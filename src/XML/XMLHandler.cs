@@ -276,7 +276,7 @@ namespace FileHandler.XML
 
             RijndaelManaged rijn;
 
-            using (FileStream fileStream = System.IO.File.Open(filename, FileMode.Create))
+            using (FileStream fileStream = File.Open(filename, FileMode.Create))
             {
                 string serializedValue = SerializeObject(itemToSave);
 
@@ -303,13 +303,13 @@ namespace FileHandler.XML
         {
             object result;
 
-            using (System.IO.FileStream fileStream = System.IO.File.Open(filename, FileMode.Open))
+            using (FileStream fileStream = File.Open(filename, FileMode.Open))
             {
                 RijndaelManaged rijn = new RijndaelManaged();
                 rijn.Key = Encoding.ASCII.GetBytes(key);
                 rijn.IV = Encoding.ASCII.GetBytes(initializationVector);
 
-                using (System.Security.Cryptography.CryptoStream cryptoStream = new System.Security.Cryptography.CryptoStream(fileStream, rijn.CreateDecryptor(), CryptoStreamMode.Read))
+                using (CryptoStream cryptoStream = new CryptoStream(fileStream, rijn.CreateDecryptor(), CryptoStreamMode.Read))
                 {
                     using (StreamReader reader = new StreamReader(cryptoStream))
                     {
