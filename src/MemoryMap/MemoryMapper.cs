@@ -10,10 +10,10 @@ namespace FileHandler.MemoryMap
     {
         #region Fields
 
-        private readonly System.Collections.Generic.Dictionary<CompositeKey, DataContainerItem> _memoryItems;
-        private readonly System.Collections.Generic.Dictionary<string, DataContainerItem> _memoryItemsByFieldName;
-        private readonly System.Collections.Generic.Dictionary<string, DataContainer> _dataContainers;
-        private readonly System.Collections.Generic.Dictionary<string, DaliMemoryBank> _dataContainersDefined;
+        private readonly Dictionary<CompositeKey, DataContainerItem> _memoryItems;
+        private readonly Dictionary<string, DataContainerItem> _memoryItemsByFieldName;
+        private readonly Dictionary<string, DataContainer> _dataContainers;
+        private readonly Dictionary<string, DaliMemoryBank> _dataContainersDefined;
         private MemoryBankDb _database;
 
         #endregion
@@ -25,10 +25,10 @@ namespace FileHandler.MemoryMap
         /// </summary>
         public MemoryMapper()
         {
-            _memoryItems = new System.Collections.Generic.Dictionary<CompositeKey, DataContainerItem>();
-            _memoryItemsByFieldName = new System.Collections.Generic.Dictionary<string, DataContainerItem>();
-            _dataContainers = new System.Collections.Generic.Dictionary<string, DataContainer>();
-            _dataContainersDefined = new System.Collections.Generic.Dictionary<string, DaliMemoryBank>();
+            _memoryItems = new Dictionary<CompositeKey, DataContainerItem>();
+            _memoryItemsByFieldName = new Dictionary<string, DataContainerItem>();
+            _dataContainers = new Dictionary<string, DataContainer>();
+            _dataContainersDefined = new Dictionary<string, DaliMemoryBank>();
         }
 
         #endregion
@@ -41,17 +41,17 @@ namespace FileHandler.MemoryMap
 
         #region Methods
 
-        public System.Collections.Generic.Dictionary<string, DaliMemoryBank> GetDCDefines()
+        public Dictionary<string, DaliMemoryBank> GetDCDefines()
         {
             return _dataContainersDefined;
         }
 
-        public System.Collections.Generic.Dictionary<string, DataContainer> GetDataContainers()
+        public Dictionary<string, DataContainer> GetDataContainers()
         {
             return _dataContainers;
         }
 
-        public System.Collections.Generic.Dictionary<CompositeKey, DataContainerItem> GetItems()
+        public Dictionary<CompositeKey, DataContainerItem> GetItems()
         {
             return _memoryItems;
         }
