@@ -182,7 +182,7 @@ namespace FileHandler.MemoryMap
                         dataContainer.DCItems.Add(dataContainerItem.Identifier, dataContainerItem);
                     }
 
-                    string warnStringIdentifier = dataContainerItem.Identifier;
+                    string uniqueIdentifier = dataContainerItem.Identifier;
                     int indexIdentifier = 0;
                     CompositeKey key = new CompositeKey(dataContainerItem.DCName, dataContainerItem.Identifier);
 
@@ -190,11 +190,11 @@ namespace FileHandler.MemoryMap
                     while (this._memoryItems.ContainsKey(key))
                     {
                         indexIdentifier++;
-                        warnStringIdentifier = dataContainerItem.Identifier + indexIdentifier;
-                        key.Key2 = warnStringIdentifier;
+                        uniqueIdentifier = dataContainerItem.Identifier + indexIdentifier;
+                        key.Key2 = uniqueIdentifier;
                     }
 
-                    dataContainerItem.Identifier = warnStringIdentifier;
+                    dataContainerItem.Identifier = uniqueIdentifier;
 
                     this._memoryItems.Add(key, dataContainerItem);
 
