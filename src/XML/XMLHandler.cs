@@ -346,9 +346,7 @@ namespace FileHandler.XML
         static string UTF8ByteArrayToString(byte[] byteArray)
         {
             UTF8Encoding encoding = new UTF8Encoding();
-            string xmlString = encoding.GetString(byteArray, 0, byteArray.Length);
-
-            return xmlString;
+            return encoding.GetString(byteArray, 0, byteArray.Length);
         }
         #endregion
 
@@ -357,9 +355,7 @@ namespace FileHandler.XML
         static byte[] StringToUTF8ByteArray(string xmlString)
         {
             UTF8Encoding encoding = new UTF8Encoding();
-            Byte[] byteArray = encoding.GetBytes(xmlString);
-
-            return byteArray;
+            return encoding.GetBytes(xmlString);
         }
         #endregion
 
