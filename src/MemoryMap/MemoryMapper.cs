@@ -58,8 +58,7 @@ namespace FileHandler.MemoryMap
 
         public DataContainerItem GetItem(string dataContainerName, string identifier)
         {
-            CompositeKey key = new CompositeKey(dataContainerName, identifier);
-            return _memoryItems[key];
+            return _memoryItems[new CompositeKey(dataContainerName, identifier)];
         }
 
         public DataContainerItem GetItem(string fieldName)
