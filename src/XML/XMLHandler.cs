@@ -193,10 +193,7 @@ namespace FileHandler.XML
 
             using (StreamReader reader = new StreamReader(stream))
             {
-                string toDeserialize = reader.ReadToEnd();
-
-                if (toDeserialize.Length > 0)
-                    result = DeserializeObject(toDeserialize, pType);
+                result = DeserializeFromReader(reader, pType);
             }
 
             return result;
